@@ -596,7 +596,7 @@ namespace Valvinex {
                     Description = "Microphone";
                     break;
                 case 5:
-                    Description = "Handset";
+                    Description = "Headset";
                     break;
                 case 6:
                     Description = "Handset";
