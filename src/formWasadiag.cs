@@ -12,7 +12,7 @@ namespace Valvinex {
         const uint AUDCLNT_E_BUFFER_SIZE_NOT_ALIGNED = 0x88890019;
         const uint AUDCLNT_E_UNSUPPORTED_FORMAT = 0x88890008;
         const uint AUDCLNT_E_ENDPOINT_CREATE_FAILED = 0x8889000F;
-        const uint STATUS_INVALID_CSIDL = 0x80070057;
+        const uint E_INVALIDARG = 0x80070057;
         const uint E_NOTFOUND = 0x80070490;
         const uint REGDB_E_CLASSNOTREG = 0x80040154;
 
@@ -1088,7 +1088,7 @@ namespace Valvinex {
                     L.BackColor = CYellow;
                     Log(Space + SamplingFrequency.ToString() + ' ' + Bitdepth.ToString() + "bit" + ':' + " Buffer size need alignment (playable with quality reduction)");
                     break;
-                case STATUS_INVALID_CSIDL:
+                case E_INVALIDARG:
                 case AUDCLNT_E_UNSUPPORTED_FORMAT:
                 case AUDCLNT_E_ENDPOINT_CREATE_FAILED:
                     L.BackColor = CRed;
