@@ -1133,9 +1133,9 @@ namespace Valvinex {
             int n;
             int i;
             string s;
-            string CRLF;
+            string ClipboardText;
 
-            CRLF = "\r\n";
+            ClipboardText = "\r\n";
             // If the clipboard cannot be cleared, for example while another process holds it,
             // nothing is copied and no message is shown.
             try {
@@ -1149,10 +1149,10 @@ namespace Valvinex {
                 // Each pass appends to the previous string. The text starts with one CRLF and
                 // every item is followed by CRLF, so items "A" and "B" give "\r\nA\r\nB\r\n". An
                 // empty log copies a single CRLF.
-                s = CRLF + s + '\r' + '\n';
-                CRLF = s;
+                s = ClipboardText + s + '\r' + '\n';
+                ClipboardText = s;
             }
-            Clipboard.SetText(CRLF);
+            Clipboard.SetText(ClipboardText);
         }
     }
 }
