@@ -536,7 +536,7 @@ namespace Valvinex {
             this.MaximizeBox = false;
             this.Name = "formWasapiDiag";
             this.Text = "Wasapi diagnostic";
-            this.Load += new System.EventHandler(this.frmSoundCard_Load);
+            this.Load += new System.EventHandler(this.formWasadiag_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
@@ -545,7 +545,7 @@ namespace Valvinex {
             InitializeComponent();
         }
 
-        private void frmSoundCard_Load(object sender, EventArgs e) {
+        private void formWasadiag_Load(object sender, EventArgs e) {
             // When Corbel is not installed, the font reports another family name, and the form
             // falls back to Verdana at smaller sizes.
             if (Font.Name != "Corbel") {
